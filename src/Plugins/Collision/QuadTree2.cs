@@ -89,9 +89,9 @@ namespace Plugins.Collision
         {
             mIntersetGridIndexes.Clear();
             var left = global2Grid(shape.Bounds.X, shape.Bounds.Y);
-            // Shrinks the cell range by one cell on each side, e.g. bounds from x=5 to x=11 (cells
-            // 2.5 to 5.5) give cells 3 to 4. A shape narrower than about two cells therefore
-            // yields no cells at all.
+            // new Fix(1) is one raw step (1/65536), so the range shrinks only by that step on each
+            // side: a right or top edge lying exactly on a cell boundary leaves out the cell it only
+            // touches. E.g. bounds from x=5 to x=11 (cells 2.5 to 5.5) give cells 2 to 5.
             Fix offset = new Fix(1);
             int minx = (int)FixMath.Truncate(left.x + offset);
             int minz = (int)FixMath.Truncate(left.y + offset);
