@@ -86,7 +86,7 @@ namespace CyneTra
         }
 
 
-        public virtual void Start(float limitTime, float runTime, bool isPause)
+        public virtual void Start(float limitTime, float runTime = 0, bool isPause = false)
         {
             m_limitTime = limitTime;
             // Clamped so a resume point past the limit starts as already ended; for example, a

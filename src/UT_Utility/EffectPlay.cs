@@ -109,6 +109,11 @@ namespace UT_Utility
         {
             if (animator != null)
             {
+                EffectBind bind;
+                if (m_effectBinds.TryGetValue(name, out bind))
+                {
+                    bind.Stop();
+                }
             }
         }
     }

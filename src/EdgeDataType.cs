@@ -1,0 +1,6 @@
+/// <summary>
+/// The kind of an EdgeData record.
+/// </summary>
+public enum EdgeDataType
+{
+}

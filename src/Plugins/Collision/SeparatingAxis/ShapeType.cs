@@ -1,0 +1,8 @@
+namespace Plugins.Collision.SeparatingAxis
+{
+    public enum ShapeType
+    {
+        Circle,
+        Polygon,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Plugins.MobaEditor.Scripts.AssetBundle
+{
+    public enum ManifestType
+    {
+        none,
+    }
+}

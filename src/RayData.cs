@@ -1,0 +1,6 @@
+/// <summary>
+/// One ray of an EdgeData record.
+/// </summary>
+public class RayData
+{
+}
