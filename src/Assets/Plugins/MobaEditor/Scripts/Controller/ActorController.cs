@@ -1,4 +1,3 @@
-using Assets.Plugins.MobaEditor.Scripts.Core.Core3;
 using UniRx;
 using UnityEngine;
 

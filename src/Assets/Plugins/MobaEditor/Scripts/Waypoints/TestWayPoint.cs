@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DALRITRO.Basic.FixNum;
-using UnityEngine.SceneManagement;
 using UnityEngine.Rendering;
 
 namespace Assets.Plugins.MobaEditor.Scripts.Waypoints

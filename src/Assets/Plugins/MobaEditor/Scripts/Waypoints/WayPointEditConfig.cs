@@ -1,4 +1,3 @@
-using Assets.Plugins.MobaEditor.Scripts.Common;
 using UnityEngine;
 
 namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
