@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,17 +14,16 @@ public class GraphicColorSetter : MonoBehaviour
 	{
 	}
 
-    private bool bUpdateColor;
+    private HashSet<Graphic> mCopiedGraphics = new HashSet<Graphic>();
     private void UpdateGraphicColor(Graphic graphic)
     {
-        if (enabled && !bUpdateColor)
+        if (enabled && mCopiedGraphics.Add(graphic))
         {
-            bUpdateColor = true;
             graphic.material = Instantiate(ColorChangeable);
         }
 
-        // No property is written until a material copy has been made while enabled.
-        if (!bUpdateColor)
+        // No property is written until this graphic has its material copy, made while enabled.
+        if (!mCopiedGraphics.Contains(graphic))
         {
             return;
         }
