@@ -51,7 +51,6 @@ namespace UnityEngine
         public int GetInt(string name) { return (int)get<float>(name); }
         public float GetFloat(string name) { return get<float>(name); }
         public Color GetColor(string name) { return get<Color>(name); }
-        public Texture GetTexture(string name) { return get<Texture>(name); }
 
         private T get<T>(string name)
         {
@@ -85,13 +84,9 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int width { get; private set; }
-
-        public int height { get; private set; }
-
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
-            return new RenderTexture { width = width, height = height };
+            return new RenderTexture();
         }
 
         public static void ReleaseTemporary(RenderTexture temp)
@@ -208,9 +203,6 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
     }
 
     public class Camera : Behaviour
@@ -346,7 +338,6 @@ namespace UnityEngine
     public enum LightShadows
     {
         None = 0,
-        Hard = 1,
         Soft = 2,
     }
 
@@ -406,7 +397,6 @@ namespace UnityEngine
     public enum LightmapsMode
     {
         NonDirectional = 0,
-        CombinedDirectional = 1,
     }
 
     public class LightmapData
