@@ -18,7 +18,8 @@ public class EffectTests
             var node = scene.Add("AttackFx", hero.transform);
             var sparks = scene.Add("Sparks", node.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             var swing = scene.Add("Swing", node.transform, typeof(Animation)).GetComponent<Animation>();
-            node.AddComponent<EffectBind>().duration = 10;
+            var bind = node.AddComponent<EffectBind>();
+            bind.duration = 0.2f;
             var play = hero.AddComponent<EffectPlay>();
             Assert.Equal(new[] { "Attack", "Idle" }, play.animationClips.Keys);
 
@@ -26,6 +27,17 @@ public class EffectTests
             play.Play("Attack");
             hero.SendMessage("Update");
             Assert.Equal("Attack", play.animator.crossFadedState);
+            Assert.True(sparks.isPlaying && swing.isPlaying);
+
+            // Ends by itself; the engine then stops the finished particles and animation.
+            Thread.Sleep(500);
+            hero.SendMessage("Update");
+            Assert.True(bind.isEnd);
+            sparks.Stop();
+            swing.Stop();
+            play.Play("Attack");
+            Assert.False(bind.isEnd);
+            hero.SendMessage("Update");
             Assert.True(sparks.isPlaying && swing.isPlaying);
 
             play.Stop("Attack");

@@ -52,6 +52,7 @@ namespace CyneTra
         public void Play(Transform target)
         {
             m_isComplete = false;
+            m_duration.Stop();
             m_delay.Start(delay);
 
             if (target != null)

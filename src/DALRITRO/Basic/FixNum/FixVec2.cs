@@ -22,13 +22,11 @@ namespace DALRITRO.Basic.FixNum
         public Fix X
         {
             get { return this.x; }
-            set { this.x = value; }
         }
 
         public Fix Y
         {
             get { return this.y; }
-            set { this.y = value; }
         }
 
         /// <summary>

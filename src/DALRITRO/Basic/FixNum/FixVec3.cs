@@ -31,7 +31,6 @@ namespace DALRITRO.Basic.FixNum
         public Fix Y
         {
             get { return this._y; }
-            set { this._y = value; }
         }
 
         public Fix Z
