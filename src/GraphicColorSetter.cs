@@ -66,9 +66,9 @@ public class GraphicColorSetter : MonoBehaviour
 
     void OnDestroy()
     {
-        foreach (var graphic in Targets)
+        foreach (var graphic in mCopiedGraphics)
         {
-            // Destroys each target's current material.
+            // Destroys the material copy of each target that got one; the others keep theirs.
             DestroyImmediate(graphic.material);
         }
     }

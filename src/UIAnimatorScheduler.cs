@@ -122,8 +122,10 @@ public class UIAnimatorScheduler : MonoBehaviour, IPointerClickHandler
                 break;
             case State.Disabled_Click:
                 {
-                    // Only fires the trigger; StateCode keeps its previous value.
+                    // Only fires the trigger; StateCode keeps its previous value and the element
+                    // stays Disabled.
                     mAnimator.SetTrigger("Disabled_Click");
+                    mState = State.Disabled;
                 }
                 break;
             default:
@@ -163,6 +165,6 @@ public class UIAnimatorScheduler : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        ChangeState(State.Click);
+        ChangeState(mState == State.Disabled ? State.Disabled_Click : State.Click);
     }
 }

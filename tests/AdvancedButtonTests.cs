@@ -10,7 +10,7 @@ public class AdvancedButtonTests
     private readonly List<string> mLog = new List<string>();
 
     // The stick's centre is at (200, 100) on the canvas; the radii are 10 (core) and 100 (range).
-    private AdvancedButton MakeButton(Scene scene, AdvancedButton.ButtonMode mode)
+    private AdvancedButton MakeButton(Scene scene, AdvancedButton.ButtonMode mode, bool enable = true)
     {
         var canvas = scene.Add("Canvas", null, typeof(RectTransform), typeof(Canvas));
         var stick = scene.Add("Stick", canvas.transform, typeof(RectTransform));
@@ -41,6 +41,8 @@ public class AdvancedButtonTests
         button.OnEndDragEvent.AddListener(p => mLog.Add("end " + p));
         button.OnAxisEvent.AddListener((a, s) => mLog.Add(Invariant($"axis {a} {s}")));
         button.OnInnerAxisEvent.AddListener((a, s) => mLog.Add(Invariant($"inner {a} {s}")));
+        if (!enable)
+            button.IsEnable = false;
         stick.SendMessage("Start");
         return button;
     }
@@ -168,6 +170,12 @@ public class AdvancedButtonTests
             Assert.True(group.interactable && group.blocksRaycasts);
             button.OnPointerDown(new PointerEventData { button = PointerEventData.InputButton.Right });
             Assert.Equal(2, mLog.Count);
+
+            // Disabled before the engine's Start, it stays disabled after it.
+            var early = MakeButton(scene, AdvancedButton.ButtonMode.Button, false);
+            Assert.False(early.IsEnable);
+            Assert.True(early.BgDisableRT.gameObject.activeSelf);
+            Assert.False(early.GetComponent<CanvasGroup>().interactable);
         }
     }
 

@@ -55,8 +55,13 @@ public class UiTests
 
             setter.enabled = false;
             Assert.All(copies, copy => Assert.Equal(0, copy.GetInt("_IsGray")));
+            // A target that never got a copy keeps its own material.
+            var badge = scene.Add("Badge", null, typeof(Graphic)).GetComponent<Graphic>();
+            var own = badge.material = new Material();
+            setter.Targets = new Graphic[] { icon, label, badge };
             Object.DestroyImmediate(setter);
             Assert.All(copies, copy => Assert.True(copy == null));
+            Assert.True(own != null);
         }
     }
 
@@ -84,7 +89,8 @@ public class UiTests
             }
             Assert.Equal(new[] { 30, 40, 50 }, codes);
             ui.OnPointerClick(new PointerEventData());
-            Assert.Equal(UIAnimatorScheduler.State.Click, ui.CurrentState);
+            Assert.True(animator.GetBool("Disabled_Click"));
+            Assert.Equal(UIAnimatorScheduler.State.Disabled, ui.CurrentState);
         }
     }
 

@@ -55,16 +55,16 @@ namespace Assets.Target.Common.Controllers.UI
             }
             set
             {
-                if (mModeController != null)
-                {
-                    mModeController.IsEnable = value;
-                }
                 if (null==mCanvasGroup)
                 {
                     // IsEnable can be set before Start has run; calling Start here builds the mode
                     // controller and finds the CanvasGroup. Unity will still call Start again
-                    // later, which rebuilds the controller and re-enables it.
+                    // later, which rebuilds the controller and keeps it disabled.
                     Start();
+                }
+                if (mModeController != null)
+                {
+                    mModeController.IsEnable = value;
                 }
                 // The CanvasGroup gate stops raycasts and interaction for the whole hierarchy, not
                 // just this graphic.
@@ -271,6 +271,7 @@ namespace Assets.Target.Common.Controllers.UI
         protected override void Start()
         {
             base.Start();
+            bool isEnable = mModeController == null || mModeController.IsEnable;
             mCanvasGroup = GetComponent<CanvasGroup>();
             switch (Mode)
             {
@@ -326,6 +327,8 @@ namespace Assets.Target.Common.Controllers.UI
             mModeController.ParentRT = this.ParentRT;
             mModeController.Canvas = this.canvas;
             mModeController.Reset();
+            if (!isEnable)
+                mModeController.IsEnable = false;
         }
 
         private void Update()
