@@ -93,6 +93,10 @@ public class CollisionTests
         var miss = Checker.walkCollision(Disc(2, -2, 1), square);
         Assert.False(miss.Intersect);
         Assert.Empty(miss.IntersetInfo);
+        // A radius set later counts in the distance test too.
+        var grown = Disc(2, -2, 1);
+        grown.Radius = Fix.Ratio(5, 2);
+        Assert.True(Checker.walkCollision(grown, square).Intersect);
     }
 
     [Fact]
@@ -161,6 +165,10 @@ public class CollisionTests
         Assert.Equal("0,0 0,2 0,4 0,6 0,8", Cells(tree, Poly(1, 1, 1, 9)));
         // Starts on a cell boundary and reaches the end column before the end row.
         Assert.Equal("8,4 6,4 6,2 4,2 2,2 2,0", Cells(tree, Poly(8, 5, 2, 1)));
+        // A long diagonal crosses more cells than the grid is wide.
+        var diagonal = Cells(tree, Poly(1, 1, 99, 61)).Split(' ');
+        Assert.Equal(80, diagonal.Length);
+        Assert.Equal("98,60", diagonal.Last());
         Assert.Equal(105, tree.GetIndex(3, 2));
         Assert.Equal(2600, tree.GetIndex(50, 50));
         Assert.Equal(-1, tree.GetIndex(-1, 0));

@@ -111,6 +111,8 @@ public class FixedPointTests
         Assert.True(FixHelper.CircleAndLine(new FixVec2(-1, 1), 2, start, end));
         Assert.False(FixHelper.CircleAndLine(new FixVec2(-2, 1), 2, start, end));
         Assert.False(FixHelper.CircleAndLine(new FixVec2(13, 0), 2, start, end));
+        // Past the end, only the distance to the end point counts.
+        Assert.False(FixHelper.CircleAndLine(new FixVec2(12, 2), Fix.Ratio(5, 2), start, end));
     }
 
     [Fact]

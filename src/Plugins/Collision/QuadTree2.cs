@@ -255,9 +255,10 @@ namespace Plugins.Collision
                     tMaxZ = (sz + 1 - z0) * tDeltaZ;
                 }
 
-                // Hard cap on the number of steps, so a segment longer than the grid width is cut
+                // Hard cap on the number of steps: each step crosses one column or one row, so a
+                // walk across the grid takes at most width + height steps and a longer one is cut
                 // short.
-                for (int i = 0; i < Mathf.Max(mapWidth, mapHeight); i++)
+                for (int i = 0; i < mapWidth + mapHeight; i++)
                 {
                     // Out-of-range cells are skipped but the walk keeps going, so a line that
                     // starts off-grid can still enter it.

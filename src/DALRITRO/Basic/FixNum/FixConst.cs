@@ -147,6 +147,12 @@ namespace DALRITRO.Basic.FixNum
             decPart *= 1000000000ul;
             decPart += 0x80000000;
             decPart >>= 32;
+            if (decPart == 1000000000ul)
+            {
+                // The fraction rounded up to a whole unit, so it carries into the integer part.
+                toStringBuilder.Length -= intPart.ToString().Length;
+                return toStringBuilder.Append(intPart + 1).ToString();
+            }
             toStringBuilder.Append(System.Globalization.CultureInfo.CurrentCulture
                 .NumberFormat.NumberDecimalSeparator);
             toStringBuilder.Append(decPart.ToString("D9").TrimEnd(new char[] { '0' }));

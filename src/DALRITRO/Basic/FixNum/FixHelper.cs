@@ -254,9 +254,8 @@ namespace DALRITRO.Basic.FixNum
             }
             else
             {
-                // Ahead of lineStart, the test rejects only centers farther from lineStart than
-                // radius plus the segment length.
-                if (centerDistance > radius + lineSeg.GetMagnitude()) return false; //Collision doesn't happen 
+                // A center projected past lineEnd has lineEnd as the nearest segment point.
+                if (segPointDis > lineSeg.GetMagnitude() && (circleCenter - lineEnd).GetMagnitude() > radius) return false; //Collision doesn't happen 
             }
 
             return true;

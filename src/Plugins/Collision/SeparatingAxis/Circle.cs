@@ -11,8 +11,7 @@ namespace Plugins.Collision.SeparatingAxis
         private Fix mRadius;
 
         /// <summary>
-        /// Cached at construction only; setting Radius later does not update it, and distance tests
-        /// that use RadiusSquared will then disagree with Radius.
+        /// Cached whenever the radius is set.
         /// </summary>
         private Fix mRadiusSquared;
 
@@ -51,6 +50,7 @@ namespace Plugins.Collision.SeparatingAxis
             set
             {
                 mRadius = value;
+                mRadiusSquared = mRadius * mRadius;
                 mBounds.X = mCenter.x - mRadius;
                 mBounds.Y = mCenter.y - mRadius;
                 mBounds.Width = mRadius * 2;
