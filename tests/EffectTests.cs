@@ -135,7 +135,11 @@ public class EffectTests
         Assert.True(timer.isEnd);
 
         var endless = new FiniteTime();
-        endless.Start(-1);
+        endless.Start(-1, 2);
+        Assert.InRange(endless.passTime, 2, 3);
+        endless.Pause();
+        endless.Resume();
+        Assert.InRange(endless.passTime, 2, 3);
         Assert.False(endless.isEnd);
         endless.Stop();
         Assert.True(endless.isEnd);

@@ -31,8 +31,16 @@ namespace CyneTra
             {
                 // Only meaningful while running; when paused, m_startTime is stale, which is why
                 // restTime and isEnd read m_runTime directly in that state.
-                return Mathf.Min(m_limitTime, Time.realtimeSinceStartup - m_startTime + m_runTime);
+                return clampToLimit(Time.realtimeSinceStartup - m_startTime + m_runTime);
             }
+        }
+
+        /// <summary>
+        /// A run time no longer than the limit; an unlimited (negative) limit leaves it as it is.
+        /// </summary>
+        private float clampToLimit(float time)
+        {
+            return m_limitTime < 0 ? time : Mathf.Min(m_limitTime, time);
         }
 
         public float restTime
@@ -91,7 +99,7 @@ namespace CyneTra
             m_limitTime = limitTime;
             // Clamped so a resume point past the limit starts as already ended; for example, a
             // limit of 5 and runTime 8 gives m_runTime 5.
-            m_runTime = Mathf.Min(limitTime, runTime);
+            m_runTime = clampToLimit(runTime);
             m_isPause = isPause;
             m_isRunning = true;
             m_startTime = m_isPause ? 0 : Time.realtimeSinceStartup;
@@ -104,7 +112,7 @@ namespace CyneTra
                 m_isPause = true;
                 // Folds the elapsed stretch into m_runTime so Resume can restart the clock from
                 // now without losing time.
-                m_runTime = Mathf.Min(m_limitTime, m_runTime + Time.realtimeSinceStartup - m_startTime);
+                m_runTime = clampToLimit(m_runTime + Time.realtimeSinceStartup - m_startTime);
             }
         }
 
