@@ -49,6 +49,7 @@ public class ShadowGenerator : MonoBehaviour
     private LinkedList<RenderObject> RenderList = new LinkedList<RenderObject>();
     private Vector3 shadowQuadPosition = new Vector3();
     private Color shadowColor = Color.black;
+    private bool hasStarted;
     [Range(0, 80)]
     public float ShadowDirectionScaleX = 15;
     [Range(0, 80)]
@@ -80,10 +81,9 @@ public class ShadowGenerator : MonoBehaviour
         }
         if (textureOrginal != null)
         {
-            // The texture came from GetTemporary, so it is returned to the pool before being
-            // destroyed.
+            // The texture came from GetTemporary, so it is returned to the pool, which may hand it
+            // out again.
             RenderTexture.ReleaseTemporary(textureOrginal);
-            DestroyImmediate(textureOrginal);
             textureOrginal = null;
         }
         if (shadowCommandBuffer != null)
@@ -91,11 +91,10 @@ public class ShadowGenerator : MonoBehaviour
             shadowCommandBuffer.Release();
             shadowCommandBuffer = null;
         }
-        if (Camera.main != null)
+        if (Camera.main != null && mainShadowCommandBuffer != null)
         {
-            // Removes every command buffer on the main camera, including ones added by other
-            // scripts.
-            Camera.main.RemoveAllCommandBuffers();
+            // Removes only this generator's buffer; other scripts' buffers stay on the main camera.
+            Camera.main.RemoveCommandBuffer(CameraEvent.AfterForwardOpaque, mainShadowCommandBuffer);
         }
         if (mainShadowCommandBuffer != null)
         {
@@ -296,7 +295,7 @@ public class ShadowGenerator : MonoBehaviour
 
     /// <summary>
     /// Takes a cached entry if one exists, otherwise makes a new material copy. A reused entry
-    /// keeps its old body and renderers if the new object has no "body" child.
+    /// drops its old body and renderers, so an object without a "body" child draws nothing.
     /// </summary>
     private RenderObject GenerateRenderObj(GameObject obj)
     {
@@ -313,6 +312,8 @@ public class ShadowGenerator : MonoBehaviour
             var first = RenderCacheList.First;
             RenderCacheList.RemoveFirst();
             first.Value.obj = obj;
+            first.Value.body = null;
+            first.Value.bodyRenderer = null;
             res = first.Value;
         }
         var bodyTransform = res.obj.transform.Find("body");
@@ -376,8 +377,21 @@ public class ShadowGenerator : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// OnDisable releases the buffers, the texture and the registrations, so enabling the
+    /// generator again after Start sets them up anew.
+    /// </summary>
+    void OnEnable()
+    {
+        if (hasStarted)
+        {
+            Start();
+        }
+    }
+
     void Start()
     {
+        hasStarted = true;
         CopyCamera();
         if (DefaultRenderObj.Count > 0)
         {

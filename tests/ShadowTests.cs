@@ -73,7 +73,7 @@ public class ShadowTests
     }
 
     [Fact]
-    public void ShadowGeneratorDropsUnitsOutOfRangeOrRemovedAndClearsOnDisable()
+    public void ShadowGeneratorDropsUnitsOutOfRangeOrRemovedClearsOnDisableAndRebuildsOnEnable()
     {
         using (var scene = new Scene())
         {
@@ -90,11 +90,19 @@ public class ShadowTests
             generator.gameObject.SendMessage("LateUpdate");
             Assert.Empty(Drawn(generator));
 
+            var other = new CommandBuffer();
+            Camera.main.AddCommandBuffer(CameraEvent.AfterForwardOpaque, other);
             generator.enabled = false;
             Assert.Empty(generator.shadowCamera.GetCommandBuffers(CameraEvent.AfterForwardOpaque));
             Assert.Null(generator.shadowCamera.targetTexture);
-            Assert.Empty(Camera.main.GetCommandBuffers(CameraEvent.AfterForwardOpaque));
+            Assert.Same(other, Assert.Single(Camera.main.GetCommandBuffers(CameraEvent.AfterForwardOpaque)));
             Assert.Empty(ShadowGenerator.renderObject);
+
+            // Enabled again, it sets up anew with a live texture from the pool.
+            generator.enabled = true;
+            Assert.True(generator.textureOrginal != null);
+            Assert.Same(generator.textureOrginal, generator.shadowCamera.targetTexture);
+            Assert.Equal(2, Camera.main.GetCommandBuffers(CameraEvent.AfterForwardOpaque).Length);
         }
     }
 }

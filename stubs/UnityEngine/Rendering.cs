@@ -82,15 +82,22 @@ namespace UnityEngine
         Default = 0,
     }
 
+    /// <summary>
+    /// Released temporaries go back to a pool and are handed out again; the stand-in's callers all
+    /// ask for one size, so the pool does not sort them by size.
+    /// </summary>
     public class RenderTexture : Texture
     {
+        private static readonly Stack<RenderTexture> sPool = new Stack<RenderTexture>();
+
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
-            return new RenderTexture();
+            return sPool.Count > 0 ? sPool.Pop() : new RenderTexture();
         }
 
         public static void ReleaseTemporary(RenderTexture temp)
         {
+            sPool.Push(temp);
         }
     }
 
@@ -304,6 +311,11 @@ namespace UnityEngine
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
         {
             mCommandBuffers.Add((evt, buffer));
+        }
+
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
+        {
+            mCommandBuffers.Remove((evt, buffer));
         }
 
         public void RemoveAllCommandBuffers()
