@@ -91,13 +91,14 @@ public class ShadowGenerator : MonoBehaviour
             shadowCommandBuffer.Release();
             shadowCommandBuffer = null;
         }
-        if (Camera.main != null && mainShadowCommandBuffer != null)
-        {
-            // Removes only this generator's buffer; other scripts' buffers stay on the main camera.
-            Camera.main.RemoveCommandBuffer(CameraEvent.AfterForwardOpaque, mainShadowCommandBuffer);
-        }
         if (mainShadowCommandBuffer != null)
         {
+            if (Camera.main != null)
+            {
+                // Removes only this generator's buffer; other scripts' buffers stay on the main
+                // camera.
+                Camera.main.RemoveCommandBuffer(CameraEvent.AfterForwardOpaque, mainShadowCommandBuffer);
+            }
             mainShadowCommandBuffer.Release();
             mainShadowCommandBuffer = null;
         }
