@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DALRITRO.Basic.FixNum;
 using Assets.Plugins.SC.Basic.FixNum;
 using Plugins.Collision.SeparatingAxis;
-using UnityEngine;
 
 namespace Plugins.Collision
 {

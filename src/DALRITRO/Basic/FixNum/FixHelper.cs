@@ -116,15 +116,12 @@ namespace DALRITRO.Basic.FixNum
         {
             // Maps each component from [-1, 1] to [0, 252] in steps of 1/126, so each fits one
             // byte: -1 → 0, 0 → 126, 0.5 → 189, 1 → 252. Components must stay within [-1, 1].
-            int valuex = (int)((forward.x - (-1)) * (Fix)126); // [-1, 1] --> [0, 126]
+            int valuex = (int)((forward.x - (-1)) * 126); // [-1, 1] --> [0, 126]
             valuex <<= 8;
-            int valuey = (int)((forward.y - (-1)) * (Fix)126);
+            int valuey = (int)((forward.y - (-1)) * 126);
             // x sits in the high byte and y in the low byte; the mask keeps the result within 16
             // bits.
-            int returnVal = 0xFFFF;
-            int temp = (valuex | valuey);
-            returnVal &= temp;
-            return returnVal;
+            return (valuex | valuey) & 0xFFFF;
         }
 
         public static FixVec2 DecodeNormalizedFixVec2(int val)
@@ -154,17 +151,16 @@ namespace DALRITRO.Basic.FixNum
             // The magnitude is converted first and the sign applied last, so both signs truncate
             // toward zero to a multiple of 1/65536. -1.25 becomes 1 + 16384/65536, then is
             // negated.
-            var num = pValue < 0 ? -1 : 1;
+            var sign = pValue < 0 ? -1 : 1;
             var fAbs = UnityEngine.Mathf.Abs(pValue);
-            // floor holds the fractional part. Subtracting the integer part and scaling by 65536
-            // are exact in float, so no float rounding enters the result. |pValue| must fit in int
-            // for FloorToInt.
-            var floor = fAbs - UnityEngine.Mathf.FloorToInt(fAbs);
-            var iIntPart = (int)(fAbs - floor);
-            double fractionBitShift = 65536f * floor;
+            // Subtracting the integer part and scaling by 65536 are exact in float, so no float
+            // rounding enters the result. |pValue| must fit in int for FloorToInt.
+            var fraction = fAbs - UnityEngine.Mathf.FloorToInt(fAbs);
+            var iIntPart = (int)(fAbs - fraction);
+            double fractionBitShift = 65536f * fraction;
             var res = Fix.Ratio((int)fractionBitShift, 65536);
             res += iIntPart;
-            res *= num;
+            res *= sign;
             return res;
         }
 
@@ -240,8 +236,8 @@ namespace DALRITRO.Basic.FixNum
 
             // The squared perpendicular distance to the infinite line, clamped at zero because
             // rounding can make it slightly negative before Sqrt.
-            var alti = FixMath.Max(Fix.Zero, centerDistance * centerDistance - segPointDis * segPointDis);
-            var altitude = FixMath.Sqrt(alti);
+            var altitudeSquared = FixMath.Max(Fix.Zero, centerDistance * centerDistance - segPointDis * segPointDis);
+            var altitude = FixMath.Sqrt(altitudeSquared);
 
             //if altitude is bigger than radius, no collision
             if (altitude > radius) return false;

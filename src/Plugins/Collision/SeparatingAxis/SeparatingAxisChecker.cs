@@ -145,7 +145,7 @@ namespace Plugins.Collision.SeparatingAxis
                 y = pt.Y - p1.Y;
                 // A zero-length segment returns a large sentinel distance so it never counts as a
                 // hit, and crossVector is left unchanged.
-                return (Fix)1000000;
+                return 1000000;
             }
             // u is the projection fraction of pt along the segment: 0 at p1, 1 at p2.
             Fix u = ((pt.X - p1.X) * x + (pt.Y - p1.Y) * y) / (x * x + y * y);
@@ -169,10 +169,9 @@ namespace Plugins.Collision.SeparatingAxis
                 FixVec2 POI = new FixVec2(p1.X + u * x, p1.Y + u * y);
                 x = pt.X - POI.X;
                 y = pt.Y - POI.Y;
-                var outpt = p1 + u * (p2 - p1);
                 crossVector = POI - pt; // vector to intersection point
             }
-            return (Fix)x * x + y * y;
+            return x * x + y * y;
         }
 
         /// <summary>
@@ -188,7 +187,7 @@ namespace Plugins.Collision.SeparatingAxis
             //首个圆
             FixVec2 d = circleA.Center - circleB.Center;
             Fix totalRadius = circleA.Radius + circleB.Radius;
-            Fix totalRadiusSquared = (Fix)totalRadius * totalRadius;
+            Fix totalRadiusSquared = totalRadius * totalRadius;
             Fix distancesquared = d.x * d.x + d.y * d.y;
             // Strict less-than, so circles that only touch do not count as hitting.
             if (distancesquared < totalRadiusSquared)
@@ -216,7 +215,7 @@ namespace Plugins.Collision.SeparatingAxis
 
             FixVec2 d = circleA.Center - circleB.Center;
             Fix totalRadius = circleA.Radius + circleB.Radius;
-            Fix totalRadiusSquared = (Fix)totalRadius * totalRadius;
+            Fix totalRadiusSquared = totalRadius * totalRadius;
             Fix distancesquared = d.x * d.x + d.y * d.y;
             if (distancesquared < totalRadiusSquared)
             {
@@ -304,7 +303,7 @@ namespace Plugins.Collision.SeparatingAxis
                 ProjectPolygon(axis2, polygonB, ref minB, ref maxB);
 
                 distance = IntervalDistance(minA, maxA, minB, maxB);
-                if (distance > (Fix)0)
+                if (distance > Fix.Zero)
                 {
                     result = false;
                 }
@@ -317,32 +316,29 @@ namespace Plugins.Collision.SeparatingAxis
             if (result)
             {
                 //圆心到多边形最近顶点的距离
-                Fix cC2Pd = Fix.MaxValue;
-                int cP = -1;
+                Fix nearestDistanceSquared = Fix.MaxValue;
+                int nearestIndex = -1;
                 for (int i = 0; i < polygonB.Points.Count; i++)
                 {
-                    FixVec2 axis3 = circleA.Center - polygonB.Points[i];
-                    Fix dx = axis3.x;
-                    Fix dy = axis3.y;
-                    Fix val = (Fix)dx * dx + (Fix)dy * dy;
-                    if (val < cC2Pd)
+                    FixVec2 centerToPoint = circleA.Center - polygonB.Points[i];
+                    Fix dx = centerToPoint.x;
+                    Fix dy = centerToPoint.y;
+                    Fix distanceSquared = dx * dx + dy * dy;
+                    if (distanceSquared < nearestDistanceSquared)
                     {
-                        cC2Pd = val;
-                        cP = i;
+                        nearestDistanceSquared = distanceSquared;
+                        nearestIndex = i;
                     }
                 }
-                var  axis4 = polygonB.Points[cP] - circleA.Center;
-
-                FixVec2 axis5 = axis4;
-                axis5 = axis5.Normalize();
+                FixVec2 nearestAxis = (polygonB.Points[nearestIndex] - circleA.Center).Normalize();
                 minA = 0;
                 minB = 0;
                 maxA = 0;
                 maxB = 0;
-                ProjectCircle(axis5, circleA, ref minA, ref maxA);
-                ProjectPolygon(axis5, polygonB, ref minB, ref maxB);
+                ProjectCircle(nearestAxis, circleA, ref minA, ref maxA);
+                ProjectPolygon(nearestAxis, polygonB, ref minB, ref maxB);
                 distance = IntervalDistance(minA, maxA, minB, maxB);
-                if (distance > (Fix)0)
+                if (distance > Fix.Zero)
                 {
                     result = false;
                 }
@@ -391,7 +387,7 @@ namespace Plugins.Collision.SeparatingAxis
 
                 distance = IntervalDistance(minA, maxA, minB, maxB);
                 // Only a positive gap separates, so touching counts as a hit.
-                if (distance > (Fix)0)
+                if (distance > Fix.Zero)
                 {
                     result = false;
                 }

@@ -204,17 +204,17 @@ namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
         {
             // The traced segment always starts at world (33.3, 33.3) and ends at the cursor. Both
             // ends are converted to Fix so the cell walk is deterministic.
-            Vector2 camerGridStart = global2Grid(33.3f, 33.3f);
-            Fix camerGridStartXFix = FixHelper.Float2Fix(camerGridStart.x);
-            Fix camerGridStartYFix = FixHelper.Float2Fix(camerGridStart.y);
-            int camerGridStartIntX = (int)FixMath.Truncate((camerGridStartXFix));
-            int camerGridStartIntY = (int)FixMath.Truncate((camerGridStartYFix));
+            Vector2 gridStart = global2Grid(33.3f, 33.3f);
+            Fix gridStartXFix = FixHelper.Float2Fix(gridStart.x);
+            Fix gridStartYFix = FixHelper.Float2Fix(gridStart.y);
+            int gridStartIntX = (int)FixMath.Truncate(gridStartXFix);
+            int gridStartIntY = (int)FixMath.Truncate(gridStartYFix);
 
-            Vector2 v22 = global2Grid(currentScreenX, currentScreenZ); //线段的终点
-            Fix v22xFix = FixHelper.Float2Fix(v22.x);
-            Fix v22YFix = FixHelper.Float2Fix(v22.y);
-            int v22intx = (int)FixMath.Truncate((v22xFix));
-            int v22int5 = (int)FixMath.Truncate((v22YFix));
+            Vector2 gridEnd = global2Grid(currentScreenX, currentScreenZ); //线段的终点
+            Fix gridEndXFix = FixHelper.Float2Fix(gridEnd.x);
+            Fix gridEndYFix = FixHelper.Float2Fix(gridEnd.y);
+            int gridEndIntX = (int)FixMath.Truncate(gridEndXFix);
+            int gridEndIntY = (int)FixMath.Truncate(gridEndYFix);
 
             GL.Begin(GL.LINES);
             GL.Color(Color.white);
@@ -233,12 +233,12 @@ namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
             // A near-vertical segment sets the x-crossing cost to mapHeight. X steps then lose
             // every comparison, which also avoids the divide in k. The next branch does the same
             // for near-horizontal segments.
-            if (FixMath.Abs(v22xFix - camerGridStartXFix) * mapHeight <= FixMath.Abs(v22YFix - camerGridStartYFix))
+            if (FixMath.Abs(gridEndXFix - gridStartXFix) * mapHeight <= FixMath.Abs(gridEndYFix - gridStartYFix))
             {
                 Nx = mapHeight;
                 Ny = 1;
             }
-            else if (FixMath.Abs(v22YFix - camerGridStartYFix) * mapWidth <= FixMath.Abs(v22xFix - camerGridStartXFix))
+            else if (FixMath.Abs(gridEndYFix - gridStartYFix) * mapWidth <= FixMath.Abs(gridEndXFix - gridStartXFix))
             {
                 Nx = 1;
                 Ny = mapWidth;
@@ -247,46 +247,46 @@ namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
             {
                 // k and q are slope and inverse slope. Nx = sqrt(1+k²) is the segment length per
                 // unit of x. For k = 1, Nx = Ny ≈ 1.414.
-                k = (v22YFix - camerGridStartYFix) / (v22xFix - camerGridStartXFix); 
-                q = (v22xFix - camerGridStartXFix) / (v22YFix - camerGridStartYFix); 
-                Nx = FixMath.Sqrt((Fix)1 + k * k);
-                Ny = FixMath.Sqrt((Fix)1 + q * q);
+                k = (gridEndYFix - gridStartYFix) / (gridEndXFix - gridStartXFix); 
+                q = (gridEndXFix - gridStartXFix) / (gridEndYFix - gridStartYFix); 
+                Nx = FixMath.Sqrt(1 + k * k);
+                Ny = FixMath.Sqrt(1 + q * q);
             }
             
             
             int mx = 0;
             int my = 0;
             Fix tmax_x;
-            if (v22xFix < camerGridStartXFix)
+            if (gridEndXFix < gridStartXFix)
             {
                 mx = -1;
                 // tmax holds the length along the segment to the first grid boundary on each axis.
                 // From x = 3.25 going left, that is 0.25*Nx.
-                tmax_x = (camerGridStartXFix - ((Fix) camerGridStartIntX)) * Nx;
+                tmax_x = (gridStartXFix - gridStartIntX) * Nx;
             }
             else
             {
                 mx = 1;
-                tmax_x = ((Fix)(camerGridStartIntX + 1) - camerGridStartXFix) * Nx;
+                tmax_x = (gridStartIntX + 1 - gridStartXFix) * Nx;
             }
 
             Fix tmax_y;
-            if (v22YFix < camerGridStartYFix)
+            if (gridEndYFix < gridStartYFix)
             {
                 my = -1;
-                tmax_y = (camerGridStartYFix - ((Fix) camerGridStartIntY)) * Ny;
+                tmax_y = (gridStartYFix - gridStartIntY) * Ny;
             }
             else
             {
                 my = 1;
-                tmax_y = ((Fix)(camerGridStartIntY + 1) - camerGridStartYFix) * Ny;
+                tmax_y = (gridStartIntY + 1 - gridStartYFix) * Ny;
             }
     
             // At most max(mapWidth, mapHeight) cells are visited. A long diagonal may stop short
             // of the end cell.
             for (int i = Mathf.Max(mapWidth,mapHeight); i > 0; i--)
             {
-                int index = GetIndex(camerGridStartIntX, camerGridStartIntY);
+                int index = GetIndex(gridStartIntX, gridStartIntY);
                 // Cell index 0 and negative indices, which come from cells below row 0, are not
                 // marked.
                 if (index > 0)
@@ -294,19 +294,19 @@ namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
                     GL.Begin(GL.LINES);
                     GL.Color(Color.red);
 
-                    Vector2 temp = grid2Global(camerGridStartIntX + 0.2f, camerGridStartIntY + 0.2f);
+                    Vector2 temp = grid2Global(gridStartIntX + 0.2f, gridStartIntY + 0.2f);
                     GL.Vertex3(temp.x, 0.1f, temp.y);
-                    Vector2 temp4 = grid2Global(camerGridStartIntX + 0.8f, camerGridStartIntY + 0.8f);
+                    Vector2 temp4 = grid2Global(gridStartIntX + 0.8f, gridStartIntY + 0.8f);
                     GL.Vertex3(temp4.x, 0.1f, temp4.y);
 
-                    Vector2 temp2 = grid2Global(camerGridStartIntX + 0.8f, camerGridStartIntY + 0.2f);
+                    Vector2 temp2 = grid2Global(gridStartIntX + 0.8f, gridStartIntY + 0.2f);
                     GL.Vertex3(temp2.x, 0.1f, temp2.y);
-                    Vector2 temp3 = grid2Global(camerGridStartIntX + 0.2f, camerGridStartIntY + 0.8f);
+                    Vector2 temp3 = grid2Global(gridStartIntX + 0.2f, gridStartIntY + 0.8f);
                     GL.Vertex3(temp3.x, 0.1f, temp3.y);
                     GL.End();
                 }
 
-                if (camerGridStartIntX == v22intx && camerGridStartIntY == v22int5)
+                if (gridStartIntX == gridEndIntX && gridStartIntY == gridEndIntY)
                 {
                     break;
                 }
@@ -317,12 +317,12 @@ namespace Assets.Plugins.MobaEditor.Scripts.Waypoints
                 if (tmax_x < tmax_y)
                 {
                     tmax_x = tmax_x + Nx;
-                    camerGridStartIntX = camerGridStartIntX + mx;
+                    gridStartIntX = gridStartIntX + mx;
                 }
                 else
                 {
                     tmax_y = tmax_y + Ny;
-                    camerGridStartIntY = camerGridStartIntY + my;
+                    gridStartIntY = gridStartIntY + my;
                 }
             }
         }

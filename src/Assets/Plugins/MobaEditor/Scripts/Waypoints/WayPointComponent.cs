@@ -61,7 +61,7 @@ public class WayPointComponent : MonoBehaviour
                     break;
                 case WayPointNeighbourType.ShortCut:
                     {
-                        neighbours2[i].NeighbourDistance = FixHelper.Float2Fix(result.magnitude) * DALRITRO.Basic.FixNum.Fix.Half;
+                        neighbours2[i].NeighbourDistance = FixHelper.Float2Fix(result.magnitude) * Fix.Half;
                     }
                     break;
                 default:
@@ -81,10 +81,10 @@ public class WayPointComponent : MonoBehaviour
             Transform neightFind = this.gameObject.transform.parent.Find(neighbours2[i].NeighbourName);
             if (neightFind != null)
             {
-                var nei2 = neightFind.gameObject.GetComponent<WayPointComponent>();
-                if (nei2 != null)
+                var neighbour = neightFind.gameObject.GetComponent<WayPointComponent>();
+                if (neighbour != null)
                 {
-                    nei2.disConnect(this);
+                    neighbour.disConnect(this);
                 }
             }
         }
@@ -243,8 +243,8 @@ public class WayPointComponent : MonoBehaviour
                     colorG = colorG + 1f / faceListPar.transform.childCount;
                     colorB = colorB + 1f / faceListPar.transform.childCount;
                     GL.Color(new Color(colorR, colorG, colorB));
-                    var tba = (Transform)item;
-                    GL.Vertex(tba.position);
+                    var faceNode = (Transform)item;
+                    GL.Vertex(faceNode.position);
                 }
 
                 GL.End();
