@@ -22,6 +22,6 @@ public class DragableObject : MonoBehaviour, IDragHandler, IPointerDownHandler, 
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        this.transform.localScale = new Vector3(1f, 1f, 1f);
+        this.transform.localScale = Vector3.one;
     }
 }

@@ -134,13 +134,13 @@ public class SceneInfoConfig : MonoBehaviour
                     // current height and uses a size of 10 instead.
                     pos.y = 16f;
                     Camera.main.transform.position = pos;
-                    Camera.main.transform.forward = new Vector3(0, -1, 0);
+                    Camera.main.transform.forward = Vector3.down;
                 }
                 break;
             case CameraType.Ortho:
                 Camera.main.orthographic = true;
                 Camera.main.orthographicSize = 10f;
-                Camera.main.transform.forward = new Vector3(0, -1, 0);
+                Camera.main.transform.forward = Vector3.down;
                 break;
             default:
                 break;

@@ -160,11 +160,11 @@ public class ShadowGenerator : MonoBehaviour
             // CopyFrom overwrites every camera setting, so the shadow camera's own culling mask,
             // clear flags and background are saved first and put back afterwards.
             var cullingMask = shadowCamera.cullingMask;
-            var mClearFlag = shadowCamera.clearFlags;
+            var clearFlags = shadowCamera.clearFlags;
             var background = shadowCamera.backgroundColor;
             shadowCamera.CopyFrom(bindingCamera);
             shadowCamera.cullingMask = cullingMask;
-            shadowCamera.clearFlags = mClearFlag;
+            shadowCamera.clearFlags = clearFlags;
             shadowCamera.backgroundColor = background;
             shadowCamera.allowDynamicResolution = false;
             shadowCamera.allowHDR = false;
@@ -176,14 +176,14 @@ public class ShadowGenerator : MonoBehaviour
             if (shadowCommandBuffer == null)
             {
                 shadowCommandBuffer = new CommandBuffer();
-                shadowCommandBuffer.name = ("ShadowGenerator");
+                shadowCommandBuffer.name = "ShadowGenerator";
                 shadowCamera.AddCommandBuffer(CameraEvent.AfterForwardOpaque, shadowCommandBuffer);
             }
         }
         if (mainShadowCommandBuffer == null)
         {
             mainShadowCommandBuffer = new CommandBuffer();
-            mainShadowCommandBuffer.name = ("MainShadow");
+            mainShadowCommandBuffer.name = "MainShadow";
             // Assumes shadowQuad is set. This buffer is created without the null check used above.
             mainShadowCommandBuffer.DrawRenderer(shadowQuad, shadowQuad.material);
             Camera.main.AddCommandBuffer(CameraEvent.AfterForwardOpaque, mainShadowCommandBuffer);
@@ -417,7 +417,7 @@ public class ShadowGenerator : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        Gizmos.color = new Color(1, 0, 0, 1);
+        Gizmos.color = Color.red;
         // A square whose side is the width of the vertical range, centred on the quad.
         Gizmos.DrawWireCube(shadowQuadPosition, new Vector3(maxRenderVerticalRange.y - maxRenderVerticalRange.x, 1, maxRenderVerticalRange.y - maxRenderVerticalRange.x));
     }

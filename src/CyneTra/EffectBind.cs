@@ -93,10 +93,10 @@ namespace CyneTra
 
             // 拖尾中改变颜色
             TrailRenderer[] trailRenders = GetComponentsInChildren<TrailRenderer>();
-            foreach (var r0 in trailRenders)
+            foreach (var trail in trailRenders)
             {
-                r0.startColor = color;
-                r0.endColor = color;
+                trail.startColor = color;
+                trail.endColor = color;
             }
         }
 

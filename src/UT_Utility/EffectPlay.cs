@@ -74,10 +74,10 @@ namespace UT_Utility
             animator = gameObject.GetComponentInChildren<Animator>(true);
             if(animator!=null&&animator.runtimeAnimatorController!=null)
             {
-                AnimationClip[] temp = animator.runtimeAnimatorController.animationClips;
-                for (int i = 0, max = temp.Length; i < max; i++)
+                AnimationClip[] clips = animator.runtimeAnimatorController.animationClips;
+                for (int i = 0, max = clips.Length; i < max; i++)
                 {
-                    AnimationClip clip = temp[i];
+                    AnimationClip clip = clips[i];
                     string name = clip.name;
                     // Clips that share a name keep only the first one, and each clip name gets a
                     // null node slot so the indexer getter can read it before anything is bound.

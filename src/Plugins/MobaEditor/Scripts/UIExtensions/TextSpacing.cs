@@ -30,38 +30,37 @@ namespace Plugins.MobaEditor.Scripts.UIExtensions
 
 			List<UIVertex> verts = new List<UIVertex>();
 			vh.GetUIVertexStream(verts);
-            int count = vh.currentIndexCount;      //索引数
 
             string[] lines = text.text.Split('\n');        //分行，因为scroll的AnchoredPosition设置会影响文字的间距，所以要单独计算每行的间距
 
             //初始化段落
-            Line[] _lines = new Line[lines.Length];
-            for (int i = 0; i < _lines.Length; i++)
+            Line[] lineRanges = new Line[lines.Length];
+            for (int i = 0; i < lineRanges.Length; i++)
             {
                 if (i == 0)
                 {
                     // Every line but the last counts an extra quad for its '\n'. A single line
                     // also gets one, and indices past the stream are skipped below.
-                    _lines[i] = new Line(0, lines[i].Length + 1);
+                    lineRanges[i] = new Line(0, lines[i].Length + 1);
                 }
                 else
                 {
-                    if (i > 0 && i < _lines.Length - 1)
+                    if (i > 0 && i < lineRanges.Length - 1)
                     {
-                        _lines[i] = new Line(_lines[i - 1].EndVertexIndex + 1, lines[i].Length + 1);
+                        lineRanges[i] = new Line(lineRanges[i - 1].EndVertexIndex + 1, lines[i].Length + 1);
                     }
                     else
                     {
-                        _lines[i] = new Line(_lines[i - 1].EndVertexIndex + 1, lines[i].Length);
+                        lineRanges[i] = new Line(lineRanges[i - 1].EndVertexIndex + 1, lines[i].Length);
                     }
                 }
  
             }
             //改变间距，累加x坐标
             UIVertex vert;
-            for (int l = 0; l < _lines.Length; l++)
+            for (int l = 0; l < lineRanges.Length; l++)
             {
-                for (int v = _lines[l].StartVertexIndex + 6; v <= _lines[l].EndVertexIndex; v++)    //每行第一个字符的位置保持不变
+                for (int v = lineRanges[l].StartVertexIndex + 6; v <= lineRanges[l].EndVertexIndex; v++)    //每行第一个字符的位置保持不变
                 {
                     if (v < 0 || v >= verts.Count)
                     {
@@ -74,7 +73,7 @@ namespace Plugins.MobaEditor.Scripts.UIExtensions
                     vert = verts[v];
                     // Quad k moves by k * _textSpacing. With spacing 2, the third character (k =
                     // 2) shifts by 4.
-                    vert.position += new Vector3(_textSpacing * ((v - _lines[l].StartVertexIndex) / 6), 0, 0);
+                    vert.position += new Vector3(_textSpacing * ((v - lineRanges[l].StartVertexIndex) / 6), 0, 0);
 
                     verts[v] = vert;
 

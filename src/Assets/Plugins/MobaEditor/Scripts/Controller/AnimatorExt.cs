@@ -22,7 +22,7 @@ namespace Assets.Plugins.MobaEditor.Scripts.Controller
                 if (clip != null && clip.name == clipName)
                     return clip.length;
 
-            return -1f; ;
+            return -1f;
         }
     }
 }

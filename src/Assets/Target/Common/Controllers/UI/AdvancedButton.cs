@@ -229,7 +229,7 @@ namespace Assets.Target.Common.Controllers.UI
         /// <summary>
         /// Not serialized, so listeners for OnInnerAxisEvent must be added from code.
         /// </summary>
-        private AdvancedButtonEvent<Vector2,float> mOnFaildAxisEvent = new AdvancedButtonEvent<Vector2,float>();
+        private AdvancedButtonEvent<Vector2,float> mOnInnerAxisEvent = new AdvancedButtonEvent<Vector2,float>();
         public AdvancedButtonEvent<Vector2,float> OnAxisEvent
         {
             get
@@ -247,12 +247,12 @@ namespace Assets.Target.Common.Controllers.UI
         {
             get
             {
-                return mOnFaildAxisEvent;
+                return mOnInnerAxisEvent;
             }
 
             set
             {
-                mOnFaildAxisEvent = value;
+                mOnInnerAxisEvent = value;
             }
         }
 

@@ -93,7 +93,7 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
             var originUiPosition = mPointerDownUiPosition;
             var screenUiPosition = screenPosition2UIPosition(eventData.position);
             Vector2 fingerPosition;
-            bool flag = calculateAxisAndStrength(originUiPosition, screenUiPosition, out axis, out strength, out fingerPosition);
+            bool isInnerRange = calculateAxisAndStrength(originUiPosition, screenUiPosition, out axis, out strength, out fingerPosition);
 
             float distance = Vector2.Distance(originUiPosition, screenUiPosition);
             DragInsideRT.gameObject.SetActive(false);
@@ -105,7 +105,7 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
             {
                 DragOutsideRT.anchoredPosition = fingerPosition;
             }
-            return flag;
+            return isInnerRange;
         }
 
         private bool onHandleDragWithTraceFinger(PointerEventData eventData, out Vector2 axis, out float strength)
@@ -113,7 +113,7 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
             var originUiPosition = mPointerDownUiPosition;
             var screenUiPosition = screenPosition2UIPosition(eventData.position);
             Vector2 fingerPosition;
-            var flag = calculateAxisAndStrength(originUiPosition, screenUiPosition, out axis, out strength, out fingerPosition);
+            var isInnerRange = calculateAxisAndStrength(originUiPosition, screenUiPosition, out axis, out strength, out fingerPosition);
 
             float distance = Vector2.Distance(originUiPosition, screenUiPosition);
             DragInsideRT.gameObject.SetActive(false);
@@ -134,7 +134,7 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
                 BgEnableRT.anchoredPosition = mPointerDownUiPosition;
                 BgPointRT.anchoredPosition = mPointerDownUiPosition;
             }
-            return flag;
+            return isInnerRange;
         }
 
         public override bool OnDrag(PointerEventData eventData, out Vector2 axis, out float strength)
